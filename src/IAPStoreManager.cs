@@ -287,7 +287,7 @@ public class IAPStoreManager : MonoBehaviour
                 bridgeIAP.SendProductsForValidation(PurchaseValidation);
 
                 // Promo packs load only once onboarding is complete.
-                if (UIOnboarding.IsOnboardCompleted())
+                if (UIOnboardingBuild.IsOnboardCompleted())
                 {
                     LoadAssetBundles();
                 }

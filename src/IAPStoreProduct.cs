@@ -19,6 +19,10 @@ public class StoreProductDisplay
 	public string ButtonText { get; private set; }
 	public float PriceDisplay { get; private set; }
 	public int GoldDisplay { get; private set; }
+
+	public string displayText;
+	public int displayAmount;
+	public string displayIcon;
 }
 
 /// <summary>
@@ -185,6 +189,20 @@ public class IAPStoreProduct
     }
 
     /// <summary>
+    /// The bonus packs, each value the pack's backend id.
+    /// </summary>
+    public enum BackEndPackType
+    {
+        Pack50percentBonus = 11,
+        Pack150percentBonus = 12,
+        Pack160percentBonus = 13,
+        Pack180percentbonus = 14,
+        Pack200percentBonus = 15,
+        Pack250percentBonus = 16,
+        Pack300percentBonus = 17
+    }
+
+    /// <summary>
     /// Static, so subscribers hear about every product and stay referenced until they unsubscribe.
     /// </summary>
     public static event Action<string> offerStatusChanged;
@@ -206,6 +224,12 @@ public class IAPStoreProduct
 public class IAPStoreProductAssetBundle : IAPStoreProduct
 {
     public IAPStoreProductAssetBundle()
+    {
+
+    }
+
+    public IAPStoreProductAssetBundle(PackType packType, string productBackendId, string productId, string packName, int goldAmount, int daysSubscription, List<StoreProductDisplay> productOffering, JSONArray productItems, bool isUniqueOffer, DateTime startDate = default(DateTime), DateTime endDate = default(DateTime), string specialTitle = "", string specialDescription = "", DateTime expireTime = default(DateTime))
+        : base(packType, productBackendId, productId, packName, goldAmount, daysSubscription, productOffering, productItems, isUniqueOffer, startDate, endDate, specialTitle, specialDescription, expireTime)
     {
 
     }

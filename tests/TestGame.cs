@@ -1,0 +1,67 @@
+using System;
+using System.IO;
+using System.Text;
+using Facebook.Unity;
+using Prime31;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts each test from a clean engine, fresh PlayerPrefs and its own stand-in data.
+/// </summary>
+static class TestGame
+{
+	static readonly string folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
+
+	static TestGame()
+	{
+		Directory.CreateDirectory(folder);
+		Environment.SetEnvironmentVariable("PLAYER_PREFS_FILE", Path.Combine(folder, "prefs.json"));
+		Environment.SetEnvironmentVariable("STANDIN_DATA", Path.Combine(folder, "standin-data.json"));
+	}
+
+	public static void Reset(string data)
+	{
+		EngineLoop.Quit();
+		PlayerPrefs.DeleteAll();
+		WriteData(data);
+		StandInData.Reload();
+		IAP.paymentsOn = false;
+		IAP.androidPurchasedItems.Clear();
+		FB.LogOut();
+		GameManager.isShuttingDown = false;
+		AccountManager.IsFbAuthentificated = false;
+	}
+
+	public static void WriteData(string data)
+	{
+		File.WriteAllText(StandInData.FilePath, data);
+	}
+
+	public static void Frames(int count)
+	{
+		for (int i = 0; i < count; i++)
+			EngineLoop.Step();
+	}
+
+	/// <summary>
+	/// What the game logs while the action runs.
+	/// </summary>
+	public static string Log(Action action)
+	{
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter(new StringBuilder());
+		Console.SetOut(log);
+		try
+		{
+			action();
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		return log.ToString();
+	}
+}
