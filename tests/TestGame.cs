@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text;
+using System.Text.Json.Nodes;
 using Facebook.Unity;
 using Prime31;
 using UnityEngine;
@@ -20,6 +21,50 @@ static class TestGame
 		Directory.CreateDirectory(folder);
 		Environment.SetEnvironmentVariable("PLAYER_PREFS_FILE", Path.Combine(folder, "prefs.json"));
 		Environment.SetEnvironmentVariable("STANDIN_DATA", Path.Combine(folder, "standin-data.json"));
+	}
+
+	public static JsonNode Data;
+	public static GameObject Root;
+
+	/// <summary>
+	/// Starts the game as the host does, on the example's stand-in data with the test's edits.
+	/// </summary>
+	public static GameObject Start(Action<JsonNode> edit = null)
+	{
+		Data = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "standin-data.json")));
+		if (edit != null)
+			edit(Data);
+		Reset(Data.ToJsonString());
+		return Restart();
+	}
+
+	/// <summary>
+	/// Quits and starts again, keeping PlayerPrefs and the stand-ins' state.
+	/// </summary>
+	public static GameObject Restart()
+	{
+		EngineLoop.Quit();
+		Root = Scene.Build();
+		Root.SetActive(true);
+		Frames(10);
+		return Root;
+	}
+
+	public static void SetReachable(bool reachable)
+	{
+		Data["server"]["reachable"] = reachable;
+		WriteData(Data.ToJsonString());
+	}
+
+	public static GameObject Find(string path)
+	{
+		return Root.transform.Find(path).gameObject;
+	}
+
+	public static void Tap(string path, int frames = 5)
+	{
+		Find(path).SendMessage("OnClick");
+		Frames(frames);
 	}
 
 	public static void Reset(string data)

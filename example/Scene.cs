@@ -1,0 +1,211 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// The game's scene, built in code as Unity would load it: the GameManager, the HUD, the windows, the
+/// modals, the city and the prefabs under an inactive holder. Engine scenes are not written; art is
+/// names only. Build returns the scene's root, inactive; activating it starts the game.
+/// </summary>
+public static class Scene
+{
+	public static GameObject Build()
+	{
+		GameObject root = new GameObject("Scene");
+		root.SetActive(false);
+		GameManager gm = Add<GameManager>(root, "GameManager");
+		Add<IAPStoreManager>(root, "IAPStoreManager");
+		GameObject ui = Node(root, "UIRoot");
+		GameObject hud = Node(ui, "HUD");
+		GameObject windows = Node(ui, "Windows");
+		GameObject prefabs = Node(root, "Prefabs");
+		prefabs.SetActive(false);
+
+		// Prefabs
+		GameObject rewardRow = Node(prefabs, "RewardRow", typeof(UIWidget));
+		Add<UILabel>(rewardRow, "Name");
+		Add<UILabel>(rewardRow, "Value");
+		Add<UISprite>(rewardRow, "Icon");
+		GameObject moreButton = Node(prefabs, "MoreButton", typeof(UIWidget), typeof(UIButton));
+		Add<UILabel>(moreButton, "Label");
+		GameObject normalPack = PackView<UIStoreIAPProduct>(prefabs, "NormalPack", rewardRow, true).gameObject;
+		GameObject specialPack = PackView<UIStoreIAPProduct>(prefabs, "SpecialPack", rewardRow, true).gameObject;
+		GameObject subscriptionPack = PackView<UIStoreIAPProduct>(prefabs, "SubscriptionPack", rewardRow, true).gameObject;
+		GameObject promoPack = Promo(prefabs, "PromoPack", rewardRow).gameObject;
+
+		// Windows
+		GameObject storeWindow = Window(windows, "Store");
+		UIStore store = storeWindow.AddComponent<UIStore>();
+		store.products = Add<UIStoreProducts>(storeWindow, "products");
+		store.products.grid = Add<UITable>(store.products.gameObject, "grid");
+		store.products.moreButton = moreButton;
+		Set(store.products, "scrollView", Node(store.products.gameObject, "scrollView", typeof(UIPanel), typeof(UIScrollView)).GetComponent<UIScrollView>());
+		Set(store.products, "storePackNormalPrefab", normalPack);
+		Set(store.products, "storePackSpecialPrefab", specialPack);
+		Set(store.products, "storePackSubscription", subscriptionPack);
+		Set(store.products, "promoPackPrefab", promoPack);
+		store.productDetails = Add<UIIAPDetails>(storeWindow, "productDetails");
+		store.productDetails.gameObject.AddComponent<UIPanel>();
+		store.productDetails.view = PackView<UIStoreIAPProduct>(store.productDetails.gameObject, "view", rewardRow, false);
+
+		gm.uiScripts.store = store;
+		gm.uiScripts.uiMoreWindows.windows.connectivity = Window(windows, "Connectivity");
+
+		// Promo popup
+		UIPromoDisplay promoDisplay = Add<UIPromoDisplay>(ui, "PromoDisplay");
+		promoDisplay.gameObject.AddComponent<UIPanel>();
+		promoDisplay.uiPromoPack = Promo(promoDisplay.gameObject, "uiPromoPack", rewardRow);
+		promoDisplay.uiPromoPack.gameObject.SetActive(false);
+		Fill(promoDisplay);
+		Button(promoDisplay.uiPromoPack.view.closeButton, null, promoDisplay.Hide);
+		gm.uiScripts.uiPromoDisplay = promoDisplay;
+
+		// HUD
+		Button(hud, "StoreButton", () => UIWindow.Show(storeWindow.GetComponent<UIPanel>(), true));
+		GameObject connectivityButton = Button(hud, "ConnectivityButton", () => UIWindow.Show(gm.uiScripts.uiMoreWindows.windows.connectivity.GetComponent<UIPanel>(), true)).gameObject;
+		gm.uiScripts.uiConnectivityButton = connectivityButton.AddComponent<UIConnectivityButton>();
+		gm.uiScripts.subscriptionIndicator = Add<UISubscriptionIndicator>(hud, "SubscriptionIndicator");
+		gm.uiScripts.subscriptionIndicator.gameObject.SetActive(false);
+
+		GameObject queuePanel = Node(hud, "QueuePanel", typeof(UIPanel));
+		UIQueue queue = Add<UIQueue>(queuePanel, "Queue");
+		queue.queueGrid = queue.gameObject.AddComponent<UIGrid>();
+		queue.queueDisplayTransform = queue.transform;
+		queue.progressBarPanel = queuePanel.GetComponent<UIPanel>();
+		queue.heightModifier = Add<UIWidget>(queuePanel, "Background");
+		queue.progressBarGroupButton = Button(queuePanel, "MoreBars", queue.ToggleProgressBarsDisplay).gameObject;
+		Fill(queue.progressBarGroupButton.AddComponent<UIProgressBarGroupButton>());
+		queue.progressBarGroupButton.SetActive(false);
+		GameObject bar = Node(prefabs, "QueueBar", typeof(UIWidget), typeof(UIProgressBar));
+		UIQueueTimer barTimer = QueueTimerView(bar);
+		Button(bar, "speedUpButton", null).onClick.Add(new EventDelegate(barTimer, "SpeedUp"));
+		queue.queueTimerPrefab = bar;
+		gm.uiScripts.uiQueue = queue;
+
+		// Modals
+		GameObject modals = Node(ui, "Modals");
+		modals.AddComponent<UIModal>();
+		gm.uiComponents.uiModalHolder = modals;
+		GameObject kicked = Node(modals, "KickedFromServer");
+		Button(kicked, "tryAgainButton", kicked.AddComponent<UIKickedFromServer>().TryAgain);
+		kicked.SetActive(false);
+		gm.uiModals.uiKickedFromServer = kicked;
+
+		GameObject notification = Node(ui, "Notification", typeof(UIWidget));
+		UINotification banner = notification.AddComponent<UINotification>();
+		banner.banner = Node(notification, "banner");
+		Fill(banner, banner.banner);
+		banner.banner.SetActive(false);
+		gm.uiComponents.notificationHolder = notification;
+		gm.uiComponents.overlayHolder = Node(ui, "Overlay", typeof(UIWidget));
+		gm.uiComponents.inputBlocker = Node(ui, "InputBlocker", typeof(UIWidget), typeof(BoxCollider));
+		gm.uiComponents.inputBlocker.SetActive(false);
+		return root;
+	}
+
+	/// <summary>
+	/// A store pack view: with a rewards grid of at most five rows and a "more" button, or a plain
+	/// grid of every reward.
+	/// </summary>
+	static T PackView<T>(GameObject parent, string name, GameObject rewardRow, bool capped) where T : UIStoreIAPProduct
+	{
+		T view = Add<T>(parent, name);
+		view.gameObject.AddComponent<UIWidget>();
+		view.addedRewardRow = rewardRow;
+		view.timerLabel = Add<UILabel>(Node(view.gameObject, "timer"), "timerLabel");
+		if (capped)
+			view.rewardsGrid = Add<UICustomGridList>(view.gameObject, "rewardsGrid");
+		else
+			view.trueRewardsGrid = Add<UIGrid>(view.gameObject, "trueRewardsGrid");
+		if (view.rewardsGrid != null)
+			view.rewardsGrid.sorted = true;
+		return Fill(view, view.gameObject, "moreButtonScript", "rewardsGrid", "trueRewardsGrid", "secondTitle", "scrollView", "grid", "innerScrollViewCollider");
+	}
+
+	static UIPromoPack Promo(GameObject parent, string name, GameObject rewardRow)
+	{
+		UIStoreIAPProductAssetBundle view = PackView<UIStoreIAPProductAssetBundle>(parent, name, rewardRow, true);
+		view.closeButton.SetActive(false);
+		UIPromoPack pack = view.gameObject.AddComponent<UIPromoPack>();
+		pack.view = view;
+		return Fill(pack);
+	}
+
+	static GameObject Window(GameObject parent, string name)
+	{
+		GameObject window = Node(parent, name, typeof(UIPanel));
+		window.SetActive(false);
+		return window;
+	}
+
+	static UIQueueTimer QueueTimerView(GameObject go)
+	{
+		UIQueueTimer timer = go.AddComponent<UIQueueTimer>();
+		timer.progressBar = go.GetComponent<UIProgressBar>();
+		Fill(timer);
+		timer.videoIndicator.SetActive(false);
+		return timer;
+	}
+
+	public static GameObject Node(GameObject parent, string name, params Type[] components)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		foreach (Type type in components)
+			go.AddComponent(type);
+		return go;
+	}
+
+	public static T Add<T>(GameObject parent, string name) where T : Component
+	{
+		return Node(parent, name).AddComponent<T>();
+	}
+
+	/// <summary>
+	/// A button under parent, or the button on parent itself when name is null.
+	/// </summary>
+	public static UIButton Button(GameObject parent, string name, EventDelegate.Callback onClick)
+	{
+		GameObject go = name == null ? parent : Node(parent, name);
+		UIButton button = go.GetComponent<UIButton>() ?? go.AddComponent<UIButton>();
+		if (onClick != null)
+			EventDelegate.Add(button.onClick, onClick);
+		return button;
+	}
+
+	static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+	}
+
+	/// <summary>
+	/// Fills the target's empty serialized references with new child objects named after the fields,
+	/// under the given object (the component's own by default). Plain serializable holders are filled
+	/// in the same way.
+	/// </summary>
+	public static T Fill<T>(T target, GameObject under = null, params string[] skip)
+	{
+		under = under ?? (target as Component).gameObject;
+		for (Type type = target.GetType(); type != typeof(MonoBehaviour) && type != typeof(object); type = type.BaseType)
+		{
+			foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				object value = f.GetValue(target);
+				if (skip.Contains(f.Name) || !(f.IsPublic || f.IsDefined(typeof(SerializeField))))
+					continue;
+				if (value == null && f.FieldType == typeof(GameObject))
+					f.SetValue(target, Node(under, f.Name));
+				else if (value == null && typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
+					f.SetValue(target, Node(under, f.Name).AddComponent(f.FieldType));
+				else if (f.FieldType.IsClass && !f.FieldType.IsArray && f.FieldType.Namespace == null && f.FieldType.IsDefined(typeof(SerializableAttribute), false))
+				{
+					value = value ?? Activator.CreateInstance(f.FieldType);
+					f.SetValue(target, value);
+					Fill(value, under);
+				}
+			}
+		}
+		return target;
+	}
+}
