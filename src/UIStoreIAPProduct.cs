@@ -372,6 +372,11 @@ public class UIStoreIAPProduct : MonoBehaviour {
 			}		
 		}
 	}
+	private void CheckSubscriptionStatus()
+	{
+		CheckSubscriptionStatus(storeProduct.ProductId);
+	}
+
 	void RepeatCheckSubscriptionStatus()
 	{
 		CancelInvoke("CheckSubscriptionStatus");
