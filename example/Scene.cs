@@ -101,6 +101,22 @@ public static class Scene
 		gm.uiComponents.overlayHolder = Node(ui, "Overlay", typeof(UIWidget));
 		gm.uiComponents.inputBlocker = Node(ui, "InputBlocker", typeof(UIWidget), typeof(BoxCollider));
 		gm.uiComponents.inputBlocker.SetActive(false);
+
+		// City
+		GameObject city = Node(root, "City");
+		UIPinchToScale pinch = Node(city, "Camera", typeof(Camera)).AddComponent<UIPinchToScale>();
+		GameObject cityView = Node(city, "ScrollView", typeof(UIPanel), typeof(UIScrollView), typeof(UICenterOnChild));
+		Set(pinch, "scrollView", cityView.GetComponent<UIScrollView>());
+		gm.uiScripts.cityViewPinchZoom = pinch;
+		gm.uiComponents.cityScrollView = cityView;
+		foreach (string building in new[] { "Lumber Camp", "University", "Quarry", "IronMine", "House", "Barracks" })
+		{
+			GameObject go = Node(cityView, building, typeof(PlayMakerFSM), typeof(UIOnboardingBuild));
+			go.GetComponent<UIOnboardingBuild>().fsm = go.GetComponent<PlayMakerFSM>();
+		}
+		UIRecommendedQuest quest = Fill(Add<UIRecommendedQuest>(city, "RecommendedQuest"));
+		quest.highlight.SetActive(false);
+		gm.uiComponents.highlightRecommendedQuest = quest.gameObject;
 		return root;
 	}
 

@@ -103,13 +103,13 @@ public class UIStoreProducts : MonoBehaviour {
 				// row, but Set is never called on it.
 				if (sp.ProductId == "waw_promopack10000"
 				    || sp.ProductId == "promopack10000"
-				    || sp.ProductId == "http://fb.game.example/payments/packs/promopack10000.html")
+				    || sp.ProductId == "http://fb.example/payments/packs/promopack10000.html")
 				{
 					p.Set("promopack10000", sp, false);
 				}
 				else if (sp.ProductId == "waw_promopack5000"
 				         || sp.ProductId == "promopack5000"
-				         || sp.ProductId == "http://fb.game.example/payments/packs/promopack5000.html")
+				         || sp.ProductId == "http://fb.example/payments/packs/promopack5000.html")
 				{
 					p.Set("promopack5000", sp, false);
 				}
