@@ -92,6 +92,25 @@ public static class Scene
 		kicked.SetActive(false);
 		gm.uiModals.uiKickedFromServer = kicked;
 
+
+		UIFacebookModal fb = Add<UIFacebookModal>(modals, "FacebookModal");
+		fb.container = Node(fb.gameObject, "container");
+		Fill(fb.views = new UIFacebookConnectModalView(), fb.container);
+		Button(fb.views.introView, "connectButton", fb.IntroButtonOnClick);
+		LinkViews(fb.gameObject, fb.views.selectAccountView, fb.views.confirmView, fb.fbSelectAccountView = new FBSelectAccountView(), fb.fbConfirmView = new FBConfirmView(), fb.SelectMobileAccountOnClick, fb.SelectFacebookAccountOnClick, fb.ConfirmOnClick);
+		UIGooglePlayModal gp = Add<UIGooglePlayModal>(modals, "GooglePlayModal");
+		gp.container = Node(gp.gameObject, "container");
+		Fill(gp.views = new UIGooglePlayConnectModalView(), gp.container);
+		LinkViews(gp.gameObject, gp.views.selectAccountView, gp.views.confirmView, gp.gpSelectAccountView = new GPSelectAccountView(), gp.gpConfirmView = new GPConfirmView(), gp.SelectMobileAccountOnClick, gp.SelectGooglePlayAccountOnClick, gp.ConfirmOnClick);
+
+		GameObject connectivity = gm.uiScripts.uiMoreWindows.windows.connectivity;
+		UIConnectivityOptions options = connectivity.AddComponent<UIConnectivityOptions>();
+		options.facebookModal = fb.gameObject;
+		options.googlePlayModal = gp;
+		Fill(options);
+		Button(connectivity, "facebookButton", options.FacebookOnClick);
+		Button(connectivity, "googlePlayButton", options.GooglePlayOnClick);
+
 		GameObject notification = Node(ui, "Notification", typeof(UIWidget));
 		UINotification banner = notification.AddComponent<UINotification>();
 		banner.banner = Node(notification, "banner");
@@ -137,6 +156,20 @@ public static class Scene
 		if (view.rewardsGrid != null)
 			view.rewardsGrid.sorted = true;
 		return Fill(view, view.gameObject, "moreButtonScript", "rewardsGrid", "trueRewardsGrid", "secondTitle", "scrollView", "grid", "innerScrollViewCollider");
+	}
+
+	/// <summary>
+	/// The account choice and confirm views of a link modal, with their buttons, and its close button.
+	/// </summary>
+	static void LinkViews(GameObject modal, GameObject select, GameObject confirm, object selectLabels, object confirmLabels, EventDelegate.Callback mobile, EventDelegate.Callback social, EventDelegate.Callback ok)
+	{
+		Fill(selectLabels, select);
+		Fill(confirmLabels, confirm);
+		Button(select, "mobileButton", mobile);
+		Button(select, "socialButton", social);
+		Button(confirm, "confirmButton", ok);
+		Button(modal, "closeButton", () => UIModal.Instance.Hide(modal, 0f));
+		modal.SetActive(false);
 	}
 
 	static UIPromoPack Promo(GameObject parent, string name, GameObject rewardRow)

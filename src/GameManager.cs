@@ -143,6 +143,7 @@ public class GameManager : MonoBehaviour
 		}
 
 		Game.Load(response.Data);
+		UnBlockUI();
 		PlayerMarchesInfo = (JSONArray)response.Data.GetValue("marches") ?? new List<object>();
 		if (InitUser != null)
 		{

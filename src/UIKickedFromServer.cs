@@ -7,6 +7,7 @@ public class UIKickedFromServer : MonoBehaviour
 	public void OnEnable()
 	{
 		this.secondsLeft = 10;
+		base.InvokeRepeating("UpdateTimer", 1f, 1f);
 		// Set on every enable. Nothing here clears it.
 		GameManager.userHasBeenKicked = true;
 	}
