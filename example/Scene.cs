@@ -50,6 +50,13 @@ public static class Scene
 		store.productDetails.view = PackView<UIStoreIAPProduct>(store.productDetails.gameObject, "view", rewardRow, false);
 
 		gm.uiScripts.store = store;
+		GameObject dailyWindow = Window(windows, "DailyRewards");
+		UIDailyRewardsModal daily = dailyWindow.AddComponent<UIDailyRewardsModal>();
+		daily.prefab = Node(prefabs, "DailyReward", typeof(UIButton), typeof(TweenScale));
+		Fill(daily.prefab.AddComponent<UIDailyReward>());
+		daily.collectButton = Button(dailyWindow, "collectButton", daily.CollectDailyReward);
+		Fill(daily);
+		gm.uiWindows.dailyRewardsModal = dailyWindow.GetComponent<UIPanel>();
 		gm.uiScripts.uiMoreWindows.windows.connectivity = Window(windows, "Connectivity");
 
 		// Promo popup
@@ -63,6 +70,8 @@ public static class Scene
 
 		// HUD
 		Button(hud, "StoreButton", () => UIWindow.Show(storeWindow.GetComponent<UIPanel>(), true));
+		Button(hud, "DailyRewardsButton", gm.ShowDailyRewardModal);
+		Fill(Add<UIPowerDisplay>(hud, "Power"));
 		GameObject connectivityButton = Button(hud, "ConnectivityButton", () => UIWindow.Show(gm.uiScripts.uiMoreWindows.windows.connectivity.GetComponent<UIPanel>(), true)).gameObject;
 		gm.uiScripts.uiConnectivityButton = connectivityButton.AddComponent<UIConnectivityButton>();
 		gm.uiScripts.subscriptionIndicator = Add<UISubscriptionIndicator>(hud, "SubscriptionIndicator");
@@ -102,6 +111,9 @@ public static class Scene
 		gp.container = Node(gp.gameObject, "container");
 		Fill(gp.views = new UIGooglePlayConnectModalView(), gp.container);
 		LinkViews(gp.gameObject, gp.views.selectAccountView, gp.views.confirmView, gp.gpSelectAccountView = new GPSelectAccountView(), gp.gpConfirmView = new GPConfirmView(), gp.SelectMobileAccountOnClick, gp.SelectGooglePlayAccountOnClick, gp.ConfirmOnClick);
+
+		foreach (Type type in new[] { typeof(UIGeneralModal), typeof(UIHeroLevelUpModal), typeof(UILandmarkTileModal) })
+			Fill(Node(modals, type.Name.Substring(2)).AddComponent(type)).gameObject.SetActive(false);
 
 		GameObject connectivity = gm.uiScripts.uiMoreWindows.windows.connectivity;
 		UIConnectivityOptions options = connectivity.AddComponent<UIConnectivityOptions>();

@@ -179,6 +179,9 @@ public class GameManager : MonoBehaviour
 		});
 	}
 
+	/// <summary>
+	/// The server gives the day's item and the new days in a row, then done runs.
+	/// </summary>
 	public void CollectDailyBonus(Action done)
 	{
 		StartCoroutine(ICollectDailyBonus(done));
@@ -191,6 +194,8 @@ public class GameManager : MonoBehaviour
 		if (response.Code == 200)
 		{
 			Game.Instance.Items.GetItem(ConvertJson.ToString(response.Data.GetValue("itemId"))).Quantity++;
+			Game.Instance.CurrentDayInARow = ConvertJson.ToInt32(response.Data.GetValue("dayInARow"));
+			Game.Instance.CurrentDayInARowForDailyReward = ConvertJson.ToInt32(response.Data.GetValue("dayInARowForReward"));
 			done();
 		}
 	}

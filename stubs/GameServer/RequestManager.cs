@@ -145,7 +145,8 @@ public class RequestManager
 	}
 
 	/// <summary>
-	/// Gives the day's reward item once, while the bonus is available.
+	/// Gives the day's reward item once, while the bonus is available. The day it was collected on
+	/// becomes the day in a row.
 	/// </summary>
 	public IEnumerator CollectDailyBonus(Response response)
 	{
@@ -162,9 +163,13 @@ public class RequestManager
 		JSONNode reward = ((JSONArray)server["config"].GetValue("dailyRewards")).Cast<JSONNode>().First(r => ConvertJson.ToString(r.GetValue("day")) == day);
 		string itemId = ConvertJson.ToString(reward.GetValue("itemId"));
 		Set(bonus, "available", false);
+		Set(bonus, "dayInARow", bonus.GetValue("dayInARowForReward"));
+		Set(bonus, "dayInARowForReward", 0);
 		Set(Account["items"], itemId, ConvertJson.ToInt32(Account["items"].GetValue(itemId)) + 1);
 		JSONNode reply = PowerReply();
 		reply.Add("itemId", itemId);
+		reply.Add("dayInARow", bonus.GetValue("dayInARow"));
+		reply.Add("dayInARowForReward", 0);
 		response.SetReply(200, reply);
 	}
 }
