@@ -65,7 +65,7 @@ public static class Program
 
 	/// <summary>
 	/// Prints the active objects under t, indented, with each label's text, each sprite's name, each
-	/// button's state and each toggle's value.
+	/// button's state, each toggle's value and each clipped panel's size.
 	/// </summary>
 	static void Show(Transform t, int depth)
 	{
@@ -76,6 +76,7 @@ public static class Program
 		UISprite sprite = t.GetComponent<UISprite>();
 		UIButton button = t.GetComponent<UIButton>();
 		UIToggle toggle = t.GetComponent<UIToggle>();
+		UIPanel panel = t.GetComponent<UIPanel>();
 		if (label != null)
 			line += " \"" + label.text + "\"";
 		if (sprite != null)
@@ -84,6 +85,8 @@ public static class Program
 			line += button.isEnabled ? " (button)" : " (button, disabled)";
 		if (toggle != null)
 			line += toggle.value ? " (on)" : " (off)";
+		if (panel != null && panel.clipSize.x > 0f)
+			line += " (clip " + panel.clipSize.x.ToString("0.00", CultureInfo.InvariantCulture) + " x " + panel.clipSize.y.ToString("0.00", CultureInfo.InvariantCulture) + ")";
 		Console.WriteLine(line);
 		foreach (Transform child in t.Cast<Transform>())
 			Show(child, depth + 1);

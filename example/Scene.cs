@@ -72,6 +72,12 @@ public static class Scene
 		Button(hud, "StoreButton", () => UIWindow.Show(storeWindow.GetComponent<UIPanel>(), true));
 		Button(hud, "DailyRewardsButton", gm.ShowDailyRewardModal);
 		Fill(Add<UIPowerDisplay>(hud, "Power"));
+		GameObject settingsWindow = Window(windows, "Options");
+		UIOptions settings = settingsWindow.AddComponent<UIOptions>();
+		settings.soundOptions = new SoundOptions { musicToggle = Toggle(settingsWindow, "musicToggle"), soundFxToggle = Toggle(settingsWindow, "soundFxToggle") };
+		settings.miscOptions = new MiscOptions { snowFXToggle = Toggle(settingsWindow, "snowFXToggle") };
+		Fill(settings);
+		Button(hud, "OptionsButton", () => UIWindow.Show(settingsWindow.GetComponent<UIPanel>(), true));
 		GameObject connectivityButton = Button(hud, "ConnectivityButton", () => UIWindow.Show(gm.uiScripts.uiMoreWindows.windows.connectivity.GetComponent<UIPanel>(), true)).gameObject;
 		gm.uiScripts.uiConnectivityButton = connectivityButton.AddComponent<UIConnectivityButton>();
 		gm.uiScripts.subscriptionIndicator = Add<UISubscriptionIndicator>(hud, "SubscriptionIndicator");
@@ -112,7 +118,9 @@ public static class Scene
 		Fill(gp.views = new UIGooglePlayConnectModalView(), gp.container);
 		LinkViews(gp.gameObject, gp.views.selectAccountView, gp.views.confirmView, gp.gpSelectAccountView = new GPSelectAccountView(), gp.gpConfirmView = new GPConfirmView(), gp.SelectMobileAccountOnClick, gp.SelectGooglePlayAccountOnClick, gp.ConfirmOnClick);
 
-		foreach (Type type in new[] { typeof(UIGeneralModal), typeof(UIHeroLevelUpModal), typeof(UILandmarkTileModal) })
+		gm.uiModals.confirmationModal = Fill(Add<UIGeneralModalWithConfirmation>(modals, "ConfirmationModal"));
+		gm.uiModals.confirmationModal.gameObject.SetActive(false);
+		foreach (Type type in new[] { typeof(UIGeneralModal), typeof(UIHeroLevelUpModal), typeof(UILandmarkTileModal), typeof(UIPopUp) })
 			Fill(Node(modals, type.Name.Substring(2)).AddComponent(type)).gameObject.SetActive(false);
 
 		GameObject connectivity = gm.uiScripts.uiMoreWindows.windows.connectivity;
@@ -191,6 +199,18 @@ public static class Scene
 		UIPromoPack pack = view.gameObject.AddComponent<UIPromoPack>();
 		pack.view = view;
 		return Fill(pack);
+	}
+
+	/// <summary>
+	/// A toggle whose on and off looks follow it.
+	/// </summary>
+	static UIToggleButtons Toggle(GameObject parent, string name)
+	{
+		GameObject go = Node(parent, name);
+		UIToggle toggle = go.AddComponent<UIToggle>();
+		UIToggleButtons buttons = Fill(go.AddComponent<UIToggleButtons>(), null, "toggle");
+		buttons.toggle = toggle;
+		return buttons;
 	}
 
 	static GameObject Window(GameObject parent, string name)
