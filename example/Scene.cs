@@ -59,6 +59,22 @@ public static class Scene
 		gm.uiWindows.dailyRewardsModal = dailyWindow.GetComponent<UIPanel>();
 		gm.uiScripts.uiMoreWindows.windows.connectivity = Window(windows, "Connectivity");
 
+		GameObject itemsWindow = Window(windows, "Items");
+		UIResourcesItems items = itemsWindow.AddComponent<UIResourcesItems>();
+		items.myItemPrefab = ItemRow(prefabs, "MyItem");
+		items.storeItemPrefab = ItemRow(prefabs, "StoreItem", "useButton");
+		gm.uiWindows.resourcesItems = itemsWindow;
+		gm.uiScripts.uiItems.anchorObject = Node(itemsWindow, "anchor");
+		GameObject speedUpWindow = Window(windows, "SpeedUp");
+		UISpeedUpItems speedUp = speedUpWindow.AddComponent<UISpeedUpItems>();
+		speedUp.scrollView = speedUpWindow.AddComponent<UIScrollView>();
+		speedUp.freeSpeedUpitemPrefab = ItemRow(prefabs, "FreeSpeedUp", "nameLabel", "quantityLabel");
+		speedUp.videoItemPrefab = ItemRow(prefabs, "Video", "nameLabel", "quantityLabel");
+		speedUp.timeDisplayHolder = Node(speedUpWindow, "timeDisplayHolder", typeof(UIWidget), typeof(UIProgressBar));
+		speedUp.timerDisplay = QueueTimerView(speedUp.timeDisplayHolder);
+		Fill(speedUp, null, "myItemPrefab", "storeItemPrefab");
+		gm.uiWindows.speedUpItems = speedUpWindow.GetComponent<UIPanel>();
+
 		// Promo popup
 		UIPromoDisplay promoDisplay = Add<UIPromoDisplay>(ui, "PromoDisplay");
 		promoDisplay.gameObject.AddComponent<UIPanel>();
@@ -211,6 +227,13 @@ public static class Scene
 		UIToggleButtons buttons = Fill(go.AddComponent<UIToggleButtons>(), null, "toggle");
 		buttons.toggle = toggle;
 		return buttons;
+	}
+
+	static GameObject ItemRow(GameObject parent, string name, params string[] skip)
+	{
+		UIItem row = Add<UIItem>(parent, name);
+		row.gameObject.AddComponent<UIWidget>();
+		return Fill(row, null, skip).gameObject;
 	}
 
 	static GameObject Window(GameObject parent, string name)
