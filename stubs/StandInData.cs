@@ -2,6 +2,7 @@
 // the program. Current is read once per file and holds the stand-ins' state as they change it;
 // Read gives the file as it is now.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using SimpleJson;
 
@@ -9,6 +10,7 @@ public static class StandInData
 {
 	static JSONNode current;
 	static string currentPath;
+	static readonly Dictionary<Type, object> instances = new Dictionary<Type, object>();
 
 	public static string FilePath
 	{
@@ -18,11 +20,6 @@ public static class StandInData
 			return string.IsNullOrEmpty(path) ? Path.Combine(AppContext.BaseDirectory, "standin-data.json") : path;
 		}
 	}
-
-	/// <summary>
-	/// Counts the loads, so that a stand-in can start over when the data is loaded again.
-	/// </summary>
-	public static int Version { get; private set; }
 
 	public static JSONNode Current
 	{
@@ -34,6 +31,18 @@ public static class StandInData
 		}
 	}
 
+	/// <summary>
+	/// The stand-in of that type for the data as loaded now: a new load starts every stand-in over.
+	/// </summary>
+	public static T Instance<T>() where T : new()
+	{
+		// Reading Current first loads the data again when the file has changed.
+		object instance;
+		if (Current == null || !instances.TryGetValue(typeof(T), out instance))
+			instances[typeof(T)] = instance = new T();
+		return (T)instance;
+	}
+
 	public static JSONNode Read()
 	{
 		return File.Exists(FilePath) ? JSONNode.Parse(File.ReadAllText(FilePath)) : new JSONNode();
@@ -43,6 +52,6 @@ public static class StandInData
 	{
 		currentPath = FilePath;
 		current = Read();
-		Version++;
+		instances.Clear();
 	}
 }

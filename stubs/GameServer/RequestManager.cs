@@ -12,8 +12,6 @@ using SimpleJson;
 
 public class RequestManager
 {
-	static RequestManager instance;
-	static int version;
 
 	readonly JSONNode server = StandInData.Current["server"];
 	string pendingNetwork;
@@ -21,15 +19,7 @@ public class RequestManager
 
 	public static RequestManager Instance
 	{
-		get
-		{
-			if (instance == null || version != StandInData.Version)
-			{
-				instance = new RequestManager();
-				version = StandInData.Version;
-			}
-			return instance;
-		}
+		get { return StandInData.Instance<RequestManager>(); }
 	}
 
 	string DeviceAccount

@@ -44,21 +44,11 @@ public static class MetricsManagerHandler
 
 public class BundleManager
 {
-	static BundleManager instance;
-	static int version;
 	readonly Dictionary<string, int> requested = new Dictionary<string, int>();
 
 	public static BundleManager Instance
 	{
-		get
-		{
-			if (instance == null || version != StandInData.Version)
-			{
-				instance = new BundleManager();
-				version = StandInData.Version;
-			}
-			return instance;
-		}
+		get { return StandInData.Instance<BundleManager>(); }
 	}
 
 	public bool isReady
