@@ -19,14 +19,9 @@ public class AccountTests
 		return TestGame.Find(path).activeInHierarchy;
 	}
 
-	static string Text(string path)
-	{
-		return TestGame.Find(path).GetComponent<UILabel>().text;
-	}
-
 	static string Banner()
 	{
-		return Shown("UIRoot/Notification/banner") ? Text("UIRoot/Notification/banner/titleLabel") : null;
+		return Shown("UIRoot/Notification/banner") ? TestGame.Text("UIRoot/Notification/banner/titleLabel") : null;
 	}
 
 	[Fact]
@@ -52,13 +47,13 @@ public class AccountTests
 		TestGame.Tap(Fb + "/container/introView/connectButton");
 		const string Select = Fb + "/container/selectAccountView";
 		Assert.True(Shown(Select));
-		Assert.Equal("Aldric", Text(Select + "/mobileUsername"));
-		Assert.Equal("Brianna", Text(Select + "/facebookName"));
-		Assert.Equal("12,500", Text(Select + "/mobilePower"));
-		Assert.Equal("48,000", Text(Select + "/facebookPower"));
-		Assert.Equal("#3 Northreach", Text(Select + "/facebookKingdom"));
+		Assert.Equal("Aldric", TestGame.Text(Select + "/mobileUsername"));
+		Assert.Equal("Brianna", TestGame.Text(Select + "/facebookName"));
+		Assert.Equal("12,500", TestGame.Text(Select + "/mobilePower"));
+		Assert.Equal("48,000", TestGame.Text(Select + "/facebookPower"));
+		Assert.Equal("#3 Northreach", TestGame.Text(Select + "/facebookKingdom"));
 		TestGame.Tap(Select + "/mobileButton");
-		Assert.Equal("Aldric", Text(Fb + "/container/confirmView/sourceName"));
+		Assert.Equal("Aldric", TestGame.Text(Fb + "/container/confirmView/sourceName"));
 		TestGame.Tap(Fb + "/container/confirmView/confirmButton");
 		Assert.True(Shown(Fb + "/container/succesfulConnectView"));
 		Assert.Equal("1001", StandInData.Current["server"]["facebookLinks"].GetValue("fb-20002"));
@@ -72,7 +67,7 @@ public class AccountTests
 		Open("facebookButton");
 		TestGame.Tap(Fb + "/container/introView/connectButton");
 		TestGame.Tap(Fb + "/container/selectAccountView/socialButton");
-		Assert.Equal("Brianna", Text(Fb + "/container/confirmView/sourceName"));
+		Assert.Equal("Brianna", TestGame.Text(Fb + "/container/confirmView/sourceName"));
 		TestGame.Tap(Fb + "/container/confirmView/confirmButton", 10);
 		Assert.Equal("Brianna", Game.Instance.User.Name);
 		Assert.Equal(0, TestGame.Find("UIRoot/HUD/QueuePanel/Queue").transform.childCount);
@@ -117,7 +112,7 @@ public class AccountTests
 	{
 		TestGame.Start(data => data["googlePlay"]["userId"] = "gp-20002");
 		Open("googlePlayButton");
-		Assert.Equal("Brianna", Text(Gp + "/container/selectAccountView/googleplayName"));
+		Assert.Equal("Brianna", TestGame.Text(Gp + "/container/selectAccountView/googleplayName"));
 		TestGame.Tap(Gp + "/container/selectAccountView/socialButton");
 		TestGame.Tap(Gp + "/container/confirmView/confirmButton", 10);
 		Assert.Equal("Brianna", Game.Instance.User.Name);

@@ -4,11 +4,6 @@ using Xunit;
 
 public class CityTests
 {
-	static string Text(string path)
-	{
-		return TestGame.Find(path).GetComponent<UILabel>().text;
-	}
-
 	[Fact]
 	public void CompletingAnOnboardingBuildingSavesTracksAndHighlightsTheQuest()
 	{
@@ -63,12 +58,12 @@ public class CityTests
 	public void PowerDisplayFollowsTheLoadedUserAndPowerUpdates()
 	{
 		TestGame.Start();
-		Assert.Equal("12,500", Text("UIRoot/HUD/Power/powerAmountLabel"));
+		Assert.Equal("12,500", TestGame.Text("UIRoot/HUD/Power/powerAmountLabel"));
 		Dictionary<string, object> user = StandInData.Current["server"]["accounts"]["1001"]["user"];
 		user["power"] = 13000L;
 		TestGame.Tap("UIRoot/HUD/DailyRewardsButton");
 		TestGame.Tap("UIRoot/Windows/DailyRewards/collectButton");
-		Assert.Equal("13,000", Text("UIRoot/HUD/Power/powerAmountLabel"));
+		Assert.Equal("13,000", TestGame.Text("UIRoot/HUD/Power/powerAmountLabel"));
 	}
 
 	[Fact]
@@ -88,8 +83,8 @@ public class CityTests
 		TestGame.Start();
 		GameManager.Instance.activeKingdomTile = new KingdomTile { cacheResource = new MapCacheResource { GridPosition = new Vector2(12, 40) } };
 		UIModal.Instance.Show(TestGame.Find("UIRoot/Modals/LandmarkTileModal"));
-		Assert.Equal("Old Lighthouse", Text("UIRoot/Modals/LandmarkTileModal/modalTitle"));
-		Assert.Equal("Bonus: +10% Gathering", Text("UIRoot/Modals/LandmarkTileModal/modalBonus"));
+		Assert.Equal("Old Lighthouse", TestGame.Text("UIRoot/Modals/LandmarkTileModal/modalTitle"));
+		Assert.Equal("Bonus: +10% Gathering", TestGame.Text("UIRoot/Modals/LandmarkTileModal/modalBonus"));
 	}
 
 	[Fact]
@@ -97,10 +92,10 @@ public class CityTests
 	{
 		TestGame.Start();
 		TestGame.Find("UIRoot/Modals/HeroLevelUpModal").GetComponent<UIHeroLevelUpModal>().Set(4, 120, 2, 7);
-		Assert.Equal("Lord Aldric", Text("UIRoot/Modals/HeroLevelUpModal/lordOfCityLabel"));
-		Assert.Equal("Level 4", Text("UIRoot/Modals/HeroLevelUpModal/heroLevel"));
-		Assert.Equal("+120", Text("UIRoot/Modals/HeroLevelUpModal/powerGainLabel"));
-		Assert.Equal("7", Text("UIRoot/Modals/HeroLevelUpModal/totalSkillPointsLabel"));
+		Assert.Equal("Lord Aldric", TestGame.Text("UIRoot/Modals/HeroLevelUpModal/lordOfCityLabel"));
+		Assert.Equal("Level 4", TestGame.Text("UIRoot/Modals/HeroLevelUpModal/heroLevel"));
+		Assert.Equal("+120", TestGame.Text("UIRoot/Modals/HeroLevelUpModal/powerGainLabel"));
+		Assert.Equal("7", TestGame.Text("UIRoot/Modals/HeroLevelUpModal/totalSkillPointsLabel"));
 		UIGeneralModal general = TestGame.Find("UIRoot/Modals/GeneralModal").GetComponent<UIGeneralModal>();
 		general.SetValues("Title", "Sub", "Message");
 		Assert.Equal(-55, general.messageLabel.topAnchor.absolute);

@@ -6,20 +6,15 @@ using Xunit;
 
 public class StartAndPurchaseTests
 {
-	static IAPStoreProduct Pack(string productId)
-	{
-		return Game.Instance.InAppPurchaseStoreItems.Find(x => x.ProductId == productId);
-	}
-
 	[Fact]
 	public void StartLoadsTheStateAndTheStorePrices()
 	{
 		TestGame.Start(data => ((JsonArray)data["store"]["skus"]).RemoveAt(0));
 		Assert.Equal("Aldric", Game.Instance.User.Name);
 		Assert.Equal(4, Game.Instance.InAppPurchaseStoreItems.Count);
-		Assert.Equal("", Pack("pack_gold_small").Price);
-		Assert.Equal("$19.99", Pack("pack_bonus_150").Price);
-		Assert.Equal("$49.99", Pack("promopack5000").Price);
+		Assert.Equal("", TestGame.Pack("pack_gold_small").Price);
+		Assert.Equal("$19.99", TestGame.Pack("pack_bonus_150").Price);
+		Assert.Equal("$49.99", TestGame.Pack("promopack5000").Price);
 		Assert.Equal("USD", IAPStoreManager.Instance.currencyCode);
 		Assert.True(IAPStoreManager.Instance.ProductsLoadedFromStore);
 	}
@@ -31,7 +26,7 @@ public class StartAndPurchaseTests
 		try
 		{
 			TestGame.Start();
-			Assert.Equal("$ 4.99", Pack("pack_gold_small").Price);
+			Assert.Equal("$ 4.99", TestGame.Pack("pack_gold_small").Price);
 		}
 		finally
 		{
@@ -43,10 +38,10 @@ public class StartAndPurchaseTests
 	public void UnpaidPurchaseFailsAtTheStoreAndQueuesNothing()
 	{
 		TestGame.Start();
-		string log = TestGame.Log(() => { GameManager.Instance.BuyPackage(Pack("subscription_30")); TestGame.Frames(5); });
+		string log = TestGame.Log(() => { GameManager.Instance.BuyPackage(TestGame.Pack("subscription_30")); TestGame.Frames(5); });
 		Assert.Contains("Purchase of subscription_30 failed", log);
 		Assert.False(PlayerPrefs.HasKey("nNumberOfUnvalidatedTransactions"));
-		Assert.True(Pack("subscription_30").IsAvailable);
+		Assert.True(TestGame.Pack("subscription_30").IsAvailable);
 		Assert.False(IAPStoreManager.Instance.IsTransactionInProgress);
 	}
 
@@ -55,11 +50,11 @@ public class StartAndPurchaseTests
 	{
 		TestGame.Start();
 		IAP.paymentsOn = true;
-		string log = TestGame.Log(() => { GameManager.Instance.BuyPackage(Pack("subscription_30")); TestGame.Frames(5); });
+		string log = TestGame.Log(() => { GameManager.Instance.BuyPackage(TestGame.Pack("subscription_30")); TestGame.Frames(5); });
 		Assert.Contains("Purchase validated", log);
 		Assert.Contains("Purchase of subscription_30 completed", log);
 		Assert.Empty(IAP.androidPurchasedItems);
-		Assert.False(Pack("subscription_30").IsAvailable);
+		Assert.False(TestGame.Pack("subscription_30").IsAvailable);
 	}
 
 	[Fact]
@@ -69,8 +64,8 @@ public class StartAndPurchaseTests
 		IAP.paymentsOn = true;
 		string log = TestGame.Log(() =>
 		{
-			GameManager.Instance.BuyPackage(Pack("pack_gold_small"));
-			GameManager.Instance.BuyPackage(Pack("pack_bonus_150"));
+			GameManager.Instance.BuyPackage(TestGame.Pack("pack_gold_small"));
+			GameManager.Instance.BuyPackage(TestGame.Pack("pack_bonus_150"));
 			TestGame.Frames(5);
 		});
 		Assert.Contains("Purchase already in progress", log);
@@ -85,7 +80,7 @@ public class StartAndPurchaseTests
 		TestGame.Start();
 		IAP.paymentsOn = true;
 		TestGame.SetReachable(false);
-		GameManager.Instance.BuyPackage(Pack("pack_gold_small"));
+		GameManager.Instance.BuyPackage(TestGame.Pack("pack_gold_small"));
 		TestGame.Frames(5);
 		Assert.Single(IAP.androidPurchasedItems);
 		Assert.Equal("1", PlayerPrefs.GetString("ProductBackendId_UnvalidatedTransaction1"));

@@ -10,19 +10,9 @@ public class StoreTests
 	const string Store = "UIRoot/Windows/Store";
 	const string Grid = Store + "/products/grid";
 
-	static IAPStoreProduct Pack(string productId)
-	{
-		return Game.Instance.InAppPurchaseStoreItems.Find(x => x.ProductId == productId);
-	}
-
 	static void OpenStore()
 	{
 		TestGame.Tap("UIRoot/HUD/StoreButton");
-	}
-
-	static string Text(string path)
-	{
-		return TestGame.Find(path).GetComponent<UILabel>().text;
 	}
 
 	static int Count(string path, string name)
@@ -34,13 +24,13 @@ public class StoreTests
 	public void StoreListsTheAvailablePacksInCatalogOrderWithPricesAndBanners()
 	{
 		TestGame.Start();
-		Pack("subscription_30").IsAvailable = false;
+		TestGame.Pack("subscription_30").IsAvailable = false;
 		OpenStore();
 		Assert.Equal(new[] { "NormalPack(Clone)", "SpecialPack(Clone)" }, TestGame.Find(Grid).transform.Cast<Transform>().Select(t => t.name));
-		Assert.Equal("$4.99", Text(Grid + "/NormalPack(Clone)/priceLabel"));
-		Assert.Equal("Pouch of Gold", Text(Grid + "/NormalPack(Clone)/titleLabel"));
+		Assert.Equal("$4.99", TestGame.Text(Grid + "/NormalPack(Clone)/priceLabel"));
+		Assert.Equal("Pouch of Gold", TestGame.Text(Grid + "/NormalPack(Clone)/titleLabel"));
 		Assert.False(TestGame.Find(Grid + "/NormalPack(Clone)/bonusDisplay").activeSelf);
-		Assert.Equal("+150% Bonus Items", Text(Grid + "/SpecialPack(Clone)/bonusLabel"));
+		Assert.Equal("+150% Bonus Items", TestGame.Text(Grid + "/SpecialPack(Clone)/bonusLabel"));
 		Assert.True(TestGame.Find(Grid + "/SpecialPack(Clone)/bonusDisplay").activeSelf);
 		Assert.True(TestGame.Find(Store + "/products").activeSelf);
 		Assert.False(TestGame.Find(Store + "/productDetails").activeSelf);
@@ -64,7 +54,7 @@ public class StoreTests
 		TestGame.Tap(Grid + "/SpecialPack(Clone)/rewardsGrid/ZZZZZZZ");
 		Assert.True(TestGame.Find(Store + "/productDetails").activeSelf);
 		Assert.Equal(7, Count(Store + "/productDetails/view/trueRewardsGrid", "RewardRow(Clone)"));
-		Assert.Equal("Knight's Chest", Text(Store + "/productDetails/view/titleLabel"));
+		Assert.Equal("Knight's Chest", TestGame.Text(Store + "/productDetails/view/titleLabel"));
 	}
 
 	[Fact]
@@ -86,12 +76,12 @@ public class StoreTests
 		});
 		OpenStore();
 		Assert.False(TestGame.Find(Grid + "/SpecialPack(Clone)/timer").activeSelf);
-		Assert.Matches("^0:00:0[12]$", Text(Grid + "/NormalPack(Clone)/timer/timerLabel"));
+		Assert.Matches("^0:00:0[12]$", TestGame.Text(Grid + "/NormalPack(Clone)/timer/timerLabel"));
 		Assert.True(TestGame.Find(Grid + "/NormalPack(Clone)/buyButton").activeSelf);
 		Thread.Sleep(2100);
 		TestGame.Frames(70);
 		Assert.False(TestGame.Find(Grid + "/NormalPack(Clone)/buyButton").activeSelf);
-		Assert.False(Pack("pack_gold_small").IsAvailable);
+		Assert.False(TestGame.Pack("pack_gold_small").IsAvailable);
 	}
 
 	[Fact]
@@ -101,10 +91,10 @@ public class StoreTests
 		string log = TestGame.Log(() => { OpenStore(); TestGame.Frames(70); });
 		Assert.DoesNotContain("couldn't be called", log);
 		const string Row = Grid + "/SubscriptionPack(Clone)";
-		Assert.Equal("Royal Subscription", Text(Row + "/subscriptionTitleLabel"));
-		Assert.Equal("Gold every day for 30 days", Text(Row + "/expirationLabel"));
-		Assert.Equal("300 gold on each of 30 days", Text(Row + "/infoLabel"));
-		Pack("subscription_30").IsAvailable = false;
+		Assert.Equal("Royal Subscription", TestGame.Text(Row + "/subscriptionTitleLabel"));
+		Assert.Equal("Gold every day for 30 days", TestGame.Text(Row + "/expirationLabel"));
+		Assert.Equal("300 gold on each of 30 days", TestGame.Text(Row + "/infoLabel"));
+		TestGame.Pack("subscription_30").IsAvailable = false;
 		Assert.False(TestGame.Find(Row + "/buyButton").activeSelf);
 	}
 

@@ -61,6 +61,16 @@ static class TestGame
 		return Root.transform.Find(path).gameObject;
 	}
 
+	public static string Text(string path)
+	{
+		return Find(path).GetComponent<UILabel>().text;
+	}
+
+	public static IAPStoreProduct Pack(string productId)
+	{
+		return Game.Instance.InAppPurchaseStoreItems.Find(x => x.ProductId == productId);
+	}
+
 	public static void Tap(string path, int frames = 5)
 	{
 		Find(path).SendMessage("OnClick");
