@@ -91,7 +91,11 @@ public static class Scene
 		GameObject settingsWindow = Window(windows, "Options");
 		UIOptions settings = settingsWindow.AddComponent<UIOptions>();
 		settings.soundOptions = new SoundOptions { musicToggle = Toggle(settingsWindow, "musicToggle"), soundFxToggle = Toggle(settingsWindow, "soundFxToggle") };
-		settings.miscOptions = new MiscOptions { snowFXToggle = Toggle(settingsWindow, "snowFXToggle") };
+		// Snow is on by default, and the saved scene holds its toggle on.
+		UIToggleButtons snowFXToggle = Toggle(settingsWindow, "snowFXToggle");
+		snowFXToggle.toggle.value = true;
+		snowFXToggle.CheckState();
+		settings.miscOptions = new MiscOptions { snowFXToggle = snowFXToggle };
 		Fill(settings);
 		Button(hud, "OptionsButton", () => UIWindow.Show(settingsWindow.GetComponent<UIPanel>(), true));
 		GameObject connectivityButton = Button(hud, "ConnectivityButton", () => UIWindow.Show(gm.uiScripts.uiMoreWindows.windows.connectivity.GetComponent<UIPanel>(), true)).gameObject;

@@ -156,6 +156,7 @@ public class GameManager : MonoBehaviour
 			uiScripts.uiQueue.DisplayTimer(timer);
 		}
 		uiScripts.subscriptionIndicator.CheckForActiveSubscriptions();
+		AccountManager.IsFbAuthentificated = FB.IsLoggedIn;
 		uiScripts.uiConnectivityButton.HandleConnectivity();
 
 		IAPStoreManager.SetUpDeployStore();

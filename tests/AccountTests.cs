@@ -71,6 +71,8 @@ public class AccountTests
 		TestGame.Tap(Fb + "/container/confirmView/confirmButton", 10);
 		Assert.Equal("Brianna", Game.Instance.User.Name);
 		Assert.Equal(0, TestGame.Find("UIRoot/HUD/QueuePanel/Queue").transform.childCount);
+		TestGame.Tap(Fb + "/closeButton");
+		Assert.False(Shown("UIRoot/HUD/ConnectivityButton"));
 	}
 
 	[Fact]

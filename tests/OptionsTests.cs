@@ -21,6 +21,7 @@ public class OptionsTests
 		Assert.True(Toggle("musicToggle").offState.activeSelf);
 		Assert.False(Toggle("musicToggle").onState.activeSelf);
 		Assert.True(Toggle("soundFxToggle").toggle.value);
+		Assert.True(Toggle("snowFXToggle").onState.activeSelf && !Toggle("snowFXToggle").offState.activeSelf);
 		Assert.Equal("English", TestGame.Find(Options + "/currentLanguage").GetComponent<UILabel>().text);
 		Assert.Equal("English", TestGame.Find(Options).GetComponent<UIOptions>().languageNameList["English"]);
 	}
@@ -32,7 +33,6 @@ public class OptionsTests
 		TestGame.Tap("UIRoot/HUD/OptionsButton");
 		TestGame.Tap(Options + "/musicToggle");
 		TestGame.Tap(Options + "/soundFxToggle");
-		TestGame.Tap(Options + "/snowFXToggle");
 		TestGame.Tap(Options + "/snowFXToggle");
 		Assert.False(SoundManager.Instance.IsGameMusicOn);
 		Assert.False(SoundManager.Instance.IsGameSFXOn);
