@@ -283,8 +283,8 @@ public class IAPStoreManager : MonoBehaviour
                 }
 
                 // Pending store purchases are validated only after a non-null product list has
-                // arrived.
-                bridgeIAP.SendProductsForValidation(PurchaseValidation);
+                // arrived. They were not started in this session, so they end no purchase.
+                bridgeIAP.SendProductsForValidation((transaction, productBackendId) => StartCoroutine(IPurchaseValidation(transaction, productBackendId, false)));
 
                 // Promo packs load only once onboarding is complete.
                 if (UIOnboardingBuild.IsOnboardCompleted())
@@ -345,9 +345,7 @@ public class IAPStoreManager : MonoBehaviour
 			
 
     /// <summary>
-    /// Also the handler for pending store purchases sent from LoadProducts. Those calls also end in
-    /// PurchaseCompleted or PurchaseFailed, using m_ProductAwaitingPurchase and m_PurchaseCallback
-    /// as the last purchase left them.
+    /// Validates the purchase in progress, which then ends in PurchaseCompleted or PurchaseFailed.
     /// </summary>
     public void PurchaseValidation(InAppTransaction transaction, string productBackendId)
     {
@@ -356,9 +354,10 @@ public class IAPStoreManager : MonoBehaviour
 
     /// <summary>
     /// Consumes only when the server answers 200. Any other answer leaves the purchase unconsumed,
-    /// so the store lists it as owned again on the next LoadProducts.
+    /// so the store lists it as owned again on the next LoadProducts. A pending store purchase
+    /// (endsPurchase false) leaves the purchase in progress as it is.
     /// </summary>
-    IEnumerator IPurchaseValidation(InAppTransaction transaction, string productBackendId)
+    IEnumerator IPurchaseValidation(InAppTransaction transaction, string productBackendId, bool endsPurchase = true)
     {
         yield return null;
 
@@ -379,6 +378,9 @@ public class IAPStoreManager : MonoBehaviour
         }
 
         Debug.Log("----------------------------------------------------------------");
+
+        if (!endsPurchase)
+            yield break;
 
         if (validated)
         {

@@ -14,7 +14,7 @@ public class UIGeneralModalWithConfirmation : MonoBehaviour
 
 	public void SetValues(EventDelegate.Callback okAction, EventDelegate.Callback cancelAction, string headerText, string statementText, string okButtonLabel, string cancelButtonLabel, bool showFromSelf = false)
 	{
-		this.SetValues(okAction, cancelAction, headerText, statementText, showFromSelf);
+		this.SetValues(okAction, cancelAction, headerText, statementText, showFromSelf).CustomizeButtons(okButtonLabel, cancelButtonLabel);
 	}
 
 	public UIGeneralModalWithConfirmation SetValues(EventDelegate.Callback okAction, EventDelegate.Callback cancelAction, string headerText, string statementText, bool showFromSelf = false)

@@ -96,7 +96,7 @@ public class UIGooglePlayModal : MonoBehaviour
 		GameManager.Instance.UnBlockUI();
 		NGUITools.SetActiveChildren(this.container, false);
 		NGUITools.SetActive(this.views.failedConnectView, true);
-		UINotification.Instance.Show(ScriptLocalization.FailedConnectedFacebook, ScriptLocalization.FacebookFailToConnectfulInfo1, "error_icon");
+		UINotification.Instance.Show(ScriptLocalization.FailedConnectedGooglePlay, ScriptLocalization.GooglePlayFailToConnectfulInfo1, "error_icon");
 		UIWindow.ShowClean(null, true);
 	}
 

@@ -99,8 +99,8 @@ public class UIStoreProducts : MonoBehaviour {
 				go = NGUITools.AddChild(grid.gameObject, promoPackPrefab);
 				UIPromoPack p = go.GetComponent<UIPromoPack>();
 
-				// Several id spellings map to one promo key. An unmatched id still gets a promo
-				// row, but Set is never called on it.
+				// Several id spellings map to one promo key. An unmatched id has no bundle to
+				// display, so its row is taken out again.
 				if (sp.ProductId == "waw_promopack10000"
 				    || sp.ProductId == "promopack10000"
 				    || sp.ProductId == "http://fb.example/payments/packs/promopack10000.html")
@@ -133,6 +133,11 @@ public class UIStoreProducts : MonoBehaviour {
 				{
 					p.Set("2ndsubscriptiondays30", sp, false);
 				}				
+				else
+				{
+					NGUITools.Destroy(go);
+					return;
+				}
 			}
 			else
 				return; // Don't have a scene to display this stuff in!

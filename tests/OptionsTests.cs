@@ -124,9 +124,10 @@ public class OptionsTests
 		Assert.Equal("", modal.headerLabel.text);
 		Assert.Empty(modal.okButton.onClick);
 
-		modal.SetValues(null, null, "Kept", "Statement", true).CustomizeButtons("Yes", "No");
+		modal.SetValues(null, null, "Kept", "Statement", "Yes", "No", true);
 		UIModal.Instance.Show(modal.gameObject);
 		Assert.Equal("Yes", modal.okButtonLabel.text);
+		Assert.Equal("No", modal.cancelButtonLabel.text);
 		modal.CloseModal();
 		TestGame.Frames(2);
 		Assert.Equal("Kept", modal.headerLabel.text);

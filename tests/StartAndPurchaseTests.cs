@@ -103,6 +103,20 @@ public class StartAndPurchaseTests
 		PlayerPrefs.DeleteAll();
 		string log = TestGame.Log(() => TestGame.Restart());
 		Assert.Contains("Purchase validated", log);
+		Assert.DoesNotContain("Exception", log);
 		Assert.Empty(IAP.androidPurchasedItems);
+	}
+
+	[Fact]
+	public void PurchaseStillOwnedFromBeforeDoesNotEndThePurchaseInProgress()
+	{
+		BuyWhileServerIsDown();
+		string log = TestGame.Log(() =>
+		{
+			GameManager.Instance.BuyPackage(TestGame.Pack("pack_bonus_150"));
+			IAPStoreManager.Instance.LoadProducts(null);
+			TestGame.Frames(5);
+		});
+		Assert.Single(log.Split('\n'), l => l.StartsWith("Purchase of"));
 	}
 }
