@@ -42,10 +42,9 @@ public class UIDailyRewardsModal : MonoBehaviour
 		{
 			Item item = Game.Instance.Items.GetItem(ConvertJson.ToString(dataObject.GetValue("itemId")));
 			this.rewardItems.Add(ConvertJson.ToInt32(dataObject.GetValue("day")), item);
-			UnityEngine.GameObject gameObject = this.AddDailyReward(this.prefab);
-			gameObject.name = "Day: " + ConvertJson.ToInt32(dataObject.GetValue("day"));
-			UIDailyReward component = gameObject.GetComponent<UIDailyReward>();
-			this.rewards[index] = component;
+			UnityEngine.GameObject rewardRow = this.AddDailyReward(this.prefab);
+			rewardRow.name = "Day: " + ConvertJson.ToInt32(dataObject.GetValue("day"));
+			this.rewards[index] = rewardRow.GetComponent<UIDailyReward>();
 			index++;
 		});
 		// Set relies on rewards[i] being the row created for the i-th entry of rewardItems.
@@ -60,64 +59,64 @@ public class UIDailyRewardsModal : MonoBehaviour
 
 	private void Set()
 	{
-		int num = Game.Instance.CurrentDayInARowForDailyReward;
+		int rowDay = Game.Instance.CurrentDayInARowForDailyReward;
 		int currentDayInARow = Game.Instance.CurrentDayInARow;
 		// 1 when the first day in rewardItems is the one to collect, otherwise 2, which also
-		// lowers num by one before the loop.
-		int num2 = (this.rewardItems.Keys.ToList <int>()[0] != Game.Instance.CurrentRewardToBeCollectedForDailyReward) ? 2 : 1;
+		// lowers rowDay by one before the loop.
+		int firstRowCase = (this.rewardItems.Keys.ToList()[0] != Game.Instance.CurrentRewardToBeCollectedForDailyReward) ? 2 : 1;
 		this.isCollected = !Game.Instance.isDailyBonusAvailable;
 		this.collectButton.isEnabled = !this.isCollected;
-		if (num2 == 1)
+		if (firstRowCase == 1)
 		{
 			this.daysInARowText.text = ScriptLocalization.Get("DailyRewardsInfoText");
 		}
 		else
 		{
 			this.daysInARowText.text = ScriptLocalization.DailyRewardsDaysInARow.Replace("{DAYS}", currentDayInARow.ToString() + " " + ScriptLocalization.Days);
-			// Example: CurrentDayInARowForDailyReward 5, not collected, three rows. num becomes 4
-			// and the rows receive 4, 5 and 6.
-			num--;
+			// Example: CurrentDayInARowForDailyReward 5, not collected, three rows. rowDay becomes
+			// 4 and the rows receive 4, 5 and 6.
+			rowDay--;
 		}
 		// Flips once the row for CurrentRewardToBeCollectedForDailyReward is reached. Rows before
 		// it are set collected and rows after it locked.
-		bool flag = false;
-		int num3 = 0;
+		bool toCollectReached = false;
+		int row = 0;
 		foreach (KeyValuePair<int, Item> current in this.rewardItems)
 		{
-			if (!flag && current.Key != Game.Instance.CurrentRewardToBeCollectedForDailyReward)
+			if (!toCollectReached && current.Key != Game.Instance.CurrentRewardToBeCollectedForDailyReward)
 			{
 				if (this.isCollected)
 				{
-					this.rewards[num3++].SetCollected(this.GetRewardForDay(current.Key), currentDayInARow + num);
+					this.rewards[row++].SetCollected(this.GetRewardForDay(current.Key), currentDayInARow + rowDay);
 				}
 				else
 				{
-					this.rewards[num3++].SetCollected(this.GetRewardForDay(current.Key), num++);
+					this.rewards[row++].SetCollected(this.GetRewardForDay(current.Key), rowDay++);
 				}
 			}
-			else if (!flag && current.Key == Game.Instance.CurrentRewardToBeCollectedForDailyReward)
+			else if (!toCollectReached && current.Key == Game.Instance.CurrentRewardToBeCollectedForDailyReward)
 			{
 				this.itemToCollect = this.GetRewardForDay(current.Key);
-				// Taken before num3 advances, so it is the row set in this branch.
+				// Taken before row advances, so it is the row set in this branch.
 				// AnimateCollectSucces animates this row.
-				this.rewardToCollect = this.rewards[num3];
+				this.rewardToCollect = this.rewards[row];
 				if (this.isCollected)
 				{
-					this.rewards[num3++].SetCollected(this.itemToCollect, currentDayInARow++);
+					this.rewards[row++].SetCollected(this.itemToCollect, currentDayInARow++);
 				}
 				else
 				{
-					this.rewards[num3++].SetToCollect(this.itemToCollect, num++);
+					this.rewards[row++].SetToCollect(this.itemToCollect, rowDay++);
 				}
-				flag = true;
+				toCollectReached = true;
 			}
 			else if (this.isCollected)
 			{
-				this.rewards[num3++].SetLocked(this.GetRewardForDay(current.Key), currentDayInARow++);
+				this.rewards[row++].SetLocked(this.GetRewardForDay(current.Key), currentDayInARow++);
 			}
 			else
 			{
-				this.rewards[num3++].SetLocked(this.GetRewardForDay(current.Key), num++);
+				this.rewards[row++].SetLocked(this.GetRewardForDay(current.Key), rowDay++);
 			}
 		}
 	}
@@ -165,14 +164,13 @@ public class UIDailyRewardsModal : MonoBehaviour
 		yield return new WaitForEndOfFrame();
 		UIWindow.Hide(GameManager.Instance.uiWindows.dailyRewardsModal);
 		this.gameObject.SetActive(false);
-		yield break;
 	}
 
 	private UnityEngine.GameObject AddDailyReward(UnityEngine.GameObject prefab)
 	{
-		UnityEngine.GameObject gameObject = NGUITools.AddChild(this.grid.gameObject, prefab);
+		UnityEngine.GameObject rewardRow = NGUITools.AddChild(this.grid.gameObject, prefab);
 		this.grid.Reposition();
-		return gameObject;
+		return rewardRow;
 	}
 
 	private void ClearList()
