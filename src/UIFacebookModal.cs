@@ -84,7 +84,7 @@ public class UIFacebookModal : MonoBehaviour
 			GameManager.Instance.BlockUI();
 			// The UI stays blocked until ShowConnectWindow or ShowFailedConnectWindow runs. If the
 			// reply holds a "facebook" node, the player must pick an account.
-			GameManager.Instance.FacebookLinkAccount(AccessToken.CurrentAccessToken.UserId, AccessToken.CurrentAccessToken.TokenString, new Action(this.ShowFailedConnectWindow), new Action<JSONNode, bool>(this.ShowConnectWindow));
+			GameManager.Instance.FacebookLinkAccount(AccessToken.CurrentAccessToken.UserId, AccessToken.CurrentAccessToken.TokenString, this.ShowFailedConnectWindow, this.ShowConnectWindow);
 		}
 		else
 		{
@@ -105,7 +105,7 @@ public class UIFacebookModal : MonoBehaviour
 					"public_profile",
 					"email",
 					"user_friends"
-				}, new FacebookDelegate<ILoginResult>(this.FacebookLoginCallback));
+				}, this.FacebookLoginCallback);
 			}
 		}
 		else
@@ -117,7 +117,7 @@ public class UIFacebookModal : MonoBehaviour
 					"public_profile",
 					"email",
 					"user_friends"
-				}, new FacebookDelegate<ILoginResult>(this.FacebookLoginCallback));
+				}, this.FacebookLoginCallback);
 			}, null, null);
 		}
 	}
@@ -140,7 +140,7 @@ public class UIFacebookModal : MonoBehaviour
 		GameManager.Instance.BlockUI();
 		// "facebook" or "mobile" names the account to keep. The reply goes to the same handlers as
 		// the first link request.
-		GameManager.Instance.StartCoroutine(GameManager.Instance.IChooseFacebookLinkAccount((!this.isMobileAccount) ? "facebook" : "mobile", new Action(this.ShowFailedConnectWindow), new Action<JSONNode, bool>(this.ShowConnectWindow)));
+		GameManager.Instance.StartCoroutine(GameManager.Instance.IChooseFacebookLinkAccount(this.isMobileAccount ? "mobile" : "facebook", this.ShowFailedConnectWindow, this.ShowConnectWindow));
 	}
 
 	private void ShowFailedConnectWindow()
@@ -169,16 +169,16 @@ public class UIFacebookModal : MonoBehaviour
 		else
 		{
 			this.fbConfirmView.sourceIcon.spriteName = "fb_icon_round";
-			string text = string.Empty;
-			object jSONNode;
+			string accountName = string.Empty;
+			object value;
 			// selectedAccounts must already hold a "facebook" node from ShowConnectWindow. The
 			// name falls back to empty.
-			if (this.selectedAccounts["facebook"].TryGetValue("name", out jSONNode))
+			if (this.selectedAccounts["facebook"].TryGetValue("name", out value))
 			{
-				text = ConvertJson.ToString(jSONNode);
+				accountName = ConvertJson.ToString(value);
 			}
 			this.fbConfirmView.title.text = ScriptLocalization.SelectAccountFacebookConfirm;
-			this.fbConfirmView.sourceName.text = text;
+			this.fbConfirmView.sourceName.text = accountName;
 			this.fbConfirmView.info1.text = ScriptLocalization.SelectAccountFacebookInfo1;
 			this.fbConfirmView.info2.text = ScriptLocalization.SelectAccountFacebookInfo2;
 		}
@@ -187,10 +187,10 @@ public class UIFacebookModal : MonoBehaviour
 	private void ShowConnectWindow(JSONNode json, bool reloadScene = false)
 	{
 		this.selectedAccounts = json;
-		object jSONNode;
+		object account;
 		// A null reply or one without "facebook" means the link succeeded with no competing
 		// account.
-		if (json == null || !json.TryGetValue("facebook", out jSONNode))
+		if (json == null || !json.TryGetValue("facebook", out account))
 		{
 			this.isConnectedToFacebook = true;
 			NGUITools.SetActiveChildren(this.container, false);
@@ -215,32 +215,31 @@ public class UIFacebookModal : MonoBehaviour
 			NGUITools.SetActiveChildren(this.container, false);
 			NGUITools.SetActive(this.views.selectAccountView, true);
 			GameManager.Instance.UnBlockUI();
-			string text = string.Empty;
-			string text2 = string.Empty;
-			string text3 = string.Empty;
-			object jSONNode2;
-			if (this.selectedAccounts["facebook"].TryGetValue("name", out jSONNode2))
+			string accountName = string.Empty;
+			string accountPower = string.Empty;
+			string accountKingdom = string.Empty;
+			object value;
+			if (this.selectedAccounts["facebook"].TryGetValue("name", out value))
 			{
-				text = ConvertJson.ToString(jSONNode2);
+				accountName = ConvertJson.ToString(value);
 			}
-			if (this.selectedAccounts["facebook"].TryGetValue("power", out jSONNode2))
+			if (this.selectedAccounts["facebook"].TryGetValue("power", out value))
 			{
-				// Power is read as Int32 and then widened to long for formatting.
-				text2 = Utils.FormatNumber((long)ConvertJson.ToInt32(jSONNode2));
+				accountPower = Utils.FormatNumber(ConvertJson.ToInt32(value));
 			}
 			// A "k" present but null counts as no kingdom and leaves the kingdom label blank.
-			if (this.selectedAccounts["facebook"].TryGetValue("k", out jSONNode2) && jSONNode2 != null)
+			if (this.selectedAccounts["facebook"].TryGetValue("k", out value) && value != null)
 			{
-				text3 = ConvertJson.ToString(jSONNode2);
+				accountKingdom = ConvertJson.ToString(value);
 			}
-			text3 = ((!(text3 == string.Empty)) ? Game.Instance.Kingdoms.GetDisplayKingdomName(ConvertJson.ToInt32(text3)) : string.Empty);
-			string text4 = Game.Instance.User.DisplayKingdomId.ToString();
+			accountKingdom = (accountKingdom != string.Empty) ? Game.Instance.Kingdoms.GetDisplayKingdomName(ConvertJson.ToInt32(accountKingdom)) : string.Empty;
+			string mobileKingdom = Game.Instance.User.DisplayKingdomId.ToString();
 			this.fbSelectAccountView.mobileUsername.text = Game.Instance.User.Name;
-			this.fbSelectAccountView.facebookName.text = text;
-			this.fbSelectAccountView.mobilePower.text = Utils.FormatNumber((long)Game.Instance.User.Power);
-			this.fbSelectAccountView.facebookPower.text = text2;
-			this.fbSelectAccountView.mobileKingdom.text = text4;
-			this.fbSelectAccountView.facebookKingdom.text = ((!(text3 == string.Empty)) ? text3 : string.Empty);
+			this.fbSelectAccountView.facebookName.text = accountName;
+			this.fbSelectAccountView.mobilePower.text = Utils.FormatNumber(Game.Instance.User.Power);
+			this.fbSelectAccountView.facebookPower.text = accountPower;
+			this.fbSelectAccountView.mobileKingdom.text = mobileKingdom;
+			this.fbSelectAccountView.facebookKingdom.text = accountKingdom;
 		}
 	}
 }

@@ -70,7 +70,7 @@ public class UIGooglePlayModal : MonoBehaviour
 	{
 		// If the reply holds a "googleplay" node, the account choice view is shown; otherwise the
 		// link is done.
-		GameManager.Instance.GooglePlayLinkAccount(id, token, new Action(this.ShowFailedConnectWindow), new Action<JSONNode, bool>(this.ShowConnectWindow));
+		GameManager.Instance.GooglePlayLinkAccount(id, token, this.ShowFailedConnectWindow, this.ShowConnectWindow);
 	}
 
 	public void SelectMobileAccountOnClick()
@@ -88,7 +88,7 @@ public class UIGooglePlayModal : MonoBehaviour
 		GameManager.Instance.BlockUI();
 		// "googleplay" or "mobile" names the account to keep. The reply goes to the same handlers
 		// as the first link request.
-		GameManager.Instance.StartCoroutine(GameManager.Instance.IChooseGooglePlayLinkAccount((!this.isMobileAccount) ? "googleplay" : "mobile", new Action(this.ShowFailedConnectWindow), new Action<JSONNode, bool>(this.ShowConnectWindow)));
+		GameManager.Instance.StartCoroutine(GameManager.Instance.IChooseGooglePlayLinkAccount(this.isMobileAccount ? "mobile" : "googleplay", this.ShowFailedConnectWindow, this.ShowConnectWindow));
 	}
 
 	private void ShowFailedConnectWindow()
@@ -121,16 +121,16 @@ public class UIGooglePlayModal : MonoBehaviour
 		else
 		{
 			this.gpConfirmView.sourceIcon.spriteName = "google_play_icon";
-			string text = string.Empty;
-			object jSONNode;
+			string accountName = string.Empty;
+			object value;
 			// selectedAccounts must already hold a "googleplay" node from ShowConnectWindow. The
 			// name falls back to empty.
-			if (this.selectedAccounts["googleplay"].TryGetValue("name", out jSONNode))
+			if (this.selectedAccounts["googleplay"].TryGetValue("name", out value))
 			{
-				text = ConvertJson.ToString(jSONNode);
+				accountName = ConvertJson.ToString(value);
 			}
 			this.gpConfirmView.title.text = ScriptLocalization.SelectAccountFacebookConfirm;
-			this.gpConfirmView.sourceName.text = text;
+			this.gpConfirmView.sourceName.text = accountName;
 			this.gpConfirmView.info1.text = ScriptLocalization.SelectAccountFacebookInfo1;
 			this.gpConfirmView.info2.text = ScriptLocalization.SelectAccountFacebookInfo2;
 		}
@@ -139,10 +139,10 @@ public class UIGooglePlayModal : MonoBehaviour
 	private void ShowConnectWindow(JSONNode json, bool reloadScene = false)
 	{
 		this.selectedAccounts = json;
-		object jSONNode;
+		object account;
 		// A null reply or one without "googleplay" means the link succeeded with no competing
 		// account.
-		if (json == null || !json.TryGetValue("googleplay", out jSONNode))
+		if (json == null || !json.TryGetValue("googleplay", out account))
 		{
 			NGUITools.SetActiveChildren(this.container, false);
 			NGUITools.SetActive(this.views.succesfulConnectView, true);
@@ -165,32 +165,31 @@ public class UIGooglePlayModal : MonoBehaviour
 			NGUITools.SetActiveChildren(this.container, false);
 			NGUITools.SetActive(this.views.selectAccountView, true);
 			GameManager.Instance.UnBlockUI();
-			string text = string.Empty;
-			string text2 = string.Empty;
-			string text3 = string.Empty;
-			object jSONNode2;
-			if (this.selectedAccounts["googleplay"].TryGetValue("name", out jSONNode2))
+			string accountName = string.Empty;
+			string accountPower = string.Empty;
+			string accountKingdom = string.Empty;
+			object value;
+			if (this.selectedAccounts["googleplay"].TryGetValue("name", out value))
 			{
-				text = ConvertJson.ToString(jSONNode2);
+				accountName = ConvertJson.ToString(value);
 			}
-			if (this.selectedAccounts["googleplay"].TryGetValue("power", out jSONNode2))
+			if (this.selectedAccounts["googleplay"].TryGetValue("power", out value))
 			{
-				// Power is read as Int32 and then widened to long for formatting.
-				text2 = Utils.FormatNumber((long)ConvertJson.ToInt32(jSONNode2));
+				accountPower = Utils.FormatNumber(ConvertJson.ToInt32(value));
 			}
 			// A "k" present but null counts as no kingdom and leaves the kingdom label blank.
-			if (this.selectedAccounts["googleplay"].TryGetValue("k", out jSONNode2) && jSONNode2 != null)
+			if (this.selectedAccounts["googleplay"].TryGetValue("k", out value) && value != null)
 			{
-				text3 = ConvertJson.ToString(jSONNode2);
+				accountKingdom = ConvertJson.ToString(value);
 			}
-			text3 = ((!(text3 == string.Empty)) ? Game.Instance.Kingdoms.GetDisplayKingdomName(ConvertJson.ToInt32(text3)) : string.Empty);
-			string text4 = Game.Instance.User.DisplayKingdomId.ToString();
+			accountKingdom = (accountKingdom != string.Empty) ? Game.Instance.Kingdoms.GetDisplayKingdomName(ConvertJson.ToInt32(accountKingdom)) : string.Empty;
+			string mobileKingdom = Game.Instance.User.DisplayKingdomId.ToString();
 			this.gpSelectAccountView.mobileUsername.text = Game.Instance.User.Name;
-			this.gpSelectAccountView.googleplayName.text = text;
-			this.gpSelectAccountView.mobilePower.text = Utils.FormatNumber((long)Game.Instance.User.Power);
-			this.gpSelectAccountView.googleplayPower.text = text2;
-			this.gpSelectAccountView.mobileKingdom.text = text4;
-			this.gpSelectAccountView.googleplayKingdom.text = ((!(text3 == string.Empty)) ? text3 : string.Empty);
+			this.gpSelectAccountView.googleplayName.text = accountName;
+			this.gpSelectAccountView.mobilePower.text = Utils.FormatNumber(Game.Instance.User.Power);
+			this.gpSelectAccountView.googleplayPower.text = accountPower;
+			this.gpSelectAccountView.mobileKingdom.text = mobileKingdom;
+			this.gpSelectAccountView.googleplayKingdom.text = accountKingdom;
 		}
 	}
 }
