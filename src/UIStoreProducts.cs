@@ -72,10 +72,10 @@ public class UIStoreProducts : MonoBehaviour {
 		scrollView.ResetPosition();
     }
 
-	void CreateStoreProduct( IAPStoreProduct sp, int a)
+	void CreateStoreProduct( IAPStoreProduct sp, int sortOrder)
 	{
-		// Passed as shouldUpdateSize, so every row grows with its reward count.
-		bool repositionOnNextFrame = true;
+		// Every row grows with its reward count.
+		bool shouldUpdateSize = true;
 		GameObject go = null;
 
 		if(sp.Type == IAPStoreProduct.PackType.Normal)
@@ -97,7 +97,7 @@ public class UIStoreProducts : MonoBehaviour {
 			if(IAPStoreManager.Instance.assetBundlePacks.Count > 0)
 			{
 				go = NGUITools.AddChild(grid.gameObject, promoPackPrefab);
-				UIPromoPack p = go.GetComponent<UIPromoPack>();
+				UIPromoPack promoPack = go.GetComponent<UIPromoPack>();
 
 				// Several id spellings map to one promo key. An unmatched id has no bundle to
 				// display, so its row is taken out again.
@@ -105,33 +105,33 @@ public class UIStoreProducts : MonoBehaviour {
 				    || sp.ProductId == "promopack10000"
 				    || sp.ProductId == "http://fb.example/payments/packs/promopack10000.html")
 				{
-					p.Set("promopack10000", sp, false);
+					promoPack.Set("promopack10000", sp, false);
 				}
 				else if (sp.ProductId == "waw_promopack5000"
 				         || sp.ProductId == "promopack5000"
 				         || sp.ProductId == "http://fb.example/payments/packs/promopack5000.html")
 				{
-					p.Set("promopack5000", sp, false);
+					promoPack.Set("promopack5000", sp, false);
 				}
 				else if (sp.ProductId == "wawwinterpack"
 				         || sp.ProductId == "waw_wawwinterpack")
 				{
-					p.Set("wawwinterpack", sp, false);
+					promoPack.Set("wawwinterpack", sp, false);
 				}
 				else if (sp.ProductId == "newplayerpack"
 				         || sp.ProductId == "waw_newplayerpack")
 				{
-					p.Set("newplayerpack", sp, false);
+					promoPack.Set("newplayerpack", sp, false);
 				}
 				else if (sp.ProductId == "leveluppack"
 				         || sp.ProductId == "waw_leveluppack")
 				{
-					p.Set("leveluppack", sp, false);
+					promoPack.Set("leveluppack", sp, false);
 				}
 				else if (sp.ProductId == "2ndsubscriptiondays30"
 				         || sp.ProductId == "waw_2ndsubscriptiondays30")
 				{
-					p.Set("2ndsubscriptiondays30", sp, false);
+					promoPack.Set("2ndsubscriptiondays30", sp, false);
 				}				
 				else
 				{
@@ -161,7 +161,7 @@ public class UIStoreProducts : MonoBehaviour {
 		// anchors.
 		if(go.GetComponent<UIStoreIAPProduct>() != null)
 		{
-			go.GetComponent<UIStoreIAPProduct>().Set(sp, moreButton, repositionOnNextFrame);
+			go.GetComponent<UIStoreIAPProduct>().Set(sp, moreButton, shouldUpdateSize);
 			
 			// Read after Set, since Set is what creates the "more" button.
 			UIButton maybeMore =  go.GetComponent<UIStoreIAPProduct>().moreButtonScript;
