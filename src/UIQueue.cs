@@ -148,7 +148,7 @@ public class UIQueue : MonoBehaviour {
 		activeProgressBars = queueDisplayTransform.childCount;
 		
 		//.. If no progress bars, hide the panel
-		NGUITools.SetActive (progressBarPanel.cachedGameObject, (activeProgressBars > 0) ? true : false);
+		NGUITools.SetActive (progressBarPanel.cachedGameObject, activeProgressBars > 0);
 		
 		if (activeProgressBars > activeProgressBarsDisplay) {
 			

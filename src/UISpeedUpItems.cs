@@ -119,7 +119,6 @@ public class UISpeedUpItems : UIScrollableUIItemsList
 		
 		receivedItemsList.Sort((x, y) => x.Quantity.CompareTo(y.Quantity));
 		DisplayContent(receivedItemsList, hasBuyButton: false);
-		yield break;				
 	}
 	
 	public override Vector3 ClearWindow()
@@ -234,11 +233,11 @@ public class UISpeedUpItems : UIScrollableUIItemsList
 			// Free speed-up window in minutes: the VIP level's value when VIP is active, otherwise
 			// 5. With 5 minutes and 420 s left, 120 s shows and the button stays disabled. At 300
 			// s or less it enables.
-			var secondsAcceleration = Game.Instance.VipState.IsActive ? Game.VIPLevels[Game.Instance.VipState.Level].FreeSpeedUp : 5;
+			var freeSpeedUpMinutes = Game.Instance.VipState.IsActive ? Game.VIPLevels[Game.Instance.VipState.Level].FreeSpeedUp : 5;
 			
-			if (queueTimer.TimeLeft > secondsAcceleration * 60)
+			if (queueTimer.TimeLeft > freeSpeedUpMinutes * 60)
 			{
-				goFreeSpeedUpItem.description.text = I2.Loc.ScriptLocalization.FreeSpeedUpAvailableSpeedUpWindow + " [b]" + Utils.FormatTime(queueTimer.TimeLeft - secondsAcceleration * 60) + "[/b]";
+				goFreeSpeedUpItem.description.text = I2.Loc.ScriptLocalization.FreeSpeedUpAvailableSpeedUpWindow + " [b]" + Utils.FormatTime(queueTimer.TimeLeft - freeSpeedUpMinutes * 60) + "[/b]";
 				freeSpeedUpButton.isEnabled = false;
 			}
 			else
@@ -255,7 +254,7 @@ public class UISpeedUpItems : UIScrollableUIItemsList
 			// then capped at TimeLeft. With 0.1, 3600 s, min 300 and max 1800, it shows 360 s.
 			var  timeReduction = Game.Instance.VideoAdsSpeedupPercent *	queueTimer.TimeLeft;
 			goVideoItem.description.text = I2.Loc.ScriptLocalization.WatchAdDescription.Replace("{TIME}", 
-			                                                                                 " [b]" + Utils.FormatTime( Mathf.Min(queueTimer.TimeLeft, (int)Mathf.Max( Mathf.Min(timeReduction,(float)Game.Instance.VideoAdsMaxTimer), (float)Game.Instance.VideoAdsMinTimer ))) + "[/b]");
+			                                                                                 " [b]" + Utils.FormatTime( Mathf.Min(queueTimer.TimeLeft, (int)Mathf.Max( Mathf.Min(timeReduction,Game.Instance.VideoAdsMaxTimer), Game.Instance.VideoAdsMinTimer ))) + "[/b]");
 		}
 	}
 }
