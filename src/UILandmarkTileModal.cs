@@ -21,14 +21,7 @@ public class UILandmarkTileModal : MonoBehaviour
 	{
 		// Example: BonusValue 10 gives "Bonus: +10% " followed by the bonus name.
 		Game.LandmarkBonus landmarkBonus = Game.LandmarkBonuses[landmarkID];
-		return string.Concat(new object[]
-		{
-			ScriptLocalization.Bonus,
-			": +",
-			landmarkBonus.BonusValue,
-			"% ",
-			Bonuses.Names[landmarkBonus.BonusID]
-		});
+		return ScriptLocalization.Bonus + ": +" + landmarkBonus.BonusValue + "% " + Bonuses.Names[landmarkBonus.BonusID];
 	}
 
 	private void GetLandmark()

@@ -29,11 +29,11 @@ public class UIPowerDisplay : MonoBehaviour
 
     private void OnPowerAmountUpdate()
     {
-        powerAmountLabel.text = Utils.FormatNumber((long)Game.Instance.User.Power).ToString();
+        powerAmountLabel.text = Utils.FormatNumber(Game.Instance.User.Power);
     }
 
     private void OnInitUser(User user)
     {
-        powerAmountLabel.text = Utils.FormatNumber((long)user.Power).ToString();
+        powerAmountLabel.text = Utils.FormatNumber(user.Power);
     }
 }

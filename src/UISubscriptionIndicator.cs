@@ -12,7 +12,7 @@ public class UISubscriptionIndicator : MonoBehaviour {
 	void LateUpdate()
 	{
 		//if connectivity button is on top of subscription indicator layering issues arise so let's disable it
-		if (GameManager.Instance.uiScripts.uiConnectivityButton.gameObject.gameObject.activeSelf)
+		if (GameManager.Instance.uiScripts.uiConnectivityButton.gameObject.activeSelf)
 		{
 			GameManager.Instance.uiScripts.uiConnectivityButton.DisableButton();
 		}
